@@ -176,7 +176,7 @@ public class MainMenu : MonoBehaviour
                     GameObject dialog = Instantiate(Resources.Load("UI/StageDialog")) as GameObject;
                     
                     for(int j = 0; j < this.stage; j++) {
-                        if(j == 0) {
+                        if(j + 1 >= dialog.transform.Find("Stages").childCount) {
                             break;
                         }
                         else {

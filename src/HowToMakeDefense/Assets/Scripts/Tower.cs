@@ -186,7 +186,7 @@ public class Tower : MonoBehaviour
             {
                 if(kind == Kind.무법자&&skillDealy<=0)
                 {
-                    GameObject arrow = gameObject.transform.Find("Weapon").GetChild(5).gameObject;
+                    GameObject arrow = gameObject.transform.Find("Weapon").GetChild(3).gameObject;
                     arrow.SetActive(true);
                     arrow.transform.position = gameObject.transform.Find("ImageP").Find("Image").Find("WeaponImage").position + new Vector3(0, 0, 1);
                     arrow.GetComponent<Arrow>().target = target;
