@@ -22,7 +22,7 @@ static class StageScenes
                 int k = level;
                 Engine.RegisterAsset("Enemy/Stage" + n + "/Level" + k, () => MakeLevel(gameStage, k));
             }
-            Engine.RegisterAsset("Enemy/Stage" + n + "/Level5_0", () => MakeEnemy("Level5_0", 0.02f, 40 * gameStage));
+            Engine.RegisterAsset("Enemy/Stage" + n + "/Level5_0", () => MakeEnemy("Level5_0", 0.02f, 45 * gameStage));
         }
         Engine.RegisterAsset("Enemy/Special/0", () => MakeEnemy("Bear", 0.02f, 50));
         Engine.RegisterAsset("Enemy/Special/1", () => MakeEnemy("Thug", 0.02f, 50));

@@ -568,7 +568,7 @@ public class Resource : MonoBehaviour {
                     transform.Find("Quest").GetChild((tier - 1) * 6).gameObject.SetActive(true);
                 }
             }
-            if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().kind == Tower.Kind.대장장이) {
+            if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().kind == Tower.Kind.기사) {
                 int tier = transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().tier;
                 if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[0] == tier || transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[1] == tier ||
                     transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[2] == tier || transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[3] == tier ||
