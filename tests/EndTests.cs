@@ -71,7 +71,7 @@ public class EndTests
     {
         using var play = new Play("Stage1");
         foreach (int slot in new[] { 0, 5, 30, 35 }) play.Place(play.Give("T4_Tower0"), slot);
-        for (int level = 1; level <= 10; level++) play.Do("tap ScoreBoard/Time", "wait 6.1");
+        for (int level = 1; level <= 10; level++) play.Do("tap ScoreBoard/Time", "wait 7.1");
         play.Do("wait 10");
         Assert.Equal("모든 공격을 막아냈습니다!\n새로운 스테이지 오픈!", play.Text("Victory/VictoryText"));
         Assert.Equal("적들의 모든 공격을 막아냈다!", play.Logs()[^1]);

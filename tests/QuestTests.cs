@@ -10,7 +10,7 @@ public class QuestTests
     /// <summary>Starts the waves and calls each next one with the Time button until the stage reaches the level.</summary>
     static void PlayTo(Play play, int level)
     {
-        int[] seconds = { 3, 3, 3, 4, 6, 4, 5, 5, 5 };
+        int[] seconds = { 3, 3, 3, 4, 6, 6, 6, 7, 7 };
         play.Do("tap ScoreBoard/Time");
         for (int i = 1; i < level; i++) play.Do("wait " + (seconds[i - 1] + 0.1f), "tap ScoreBoard/Time");
     }

@@ -173,7 +173,7 @@ public static class Game
         if (!go.activeSelf) return;
         Vector3 p = go.transform.position;
         text.Append(new string(' ', depth * 2)).Append(go.name)
-            .Append(string.Format(CultureInfo.InvariantCulture, " {0:0.00} {1:0.00}", p.x, p.y));
+            .Append(string.Format(CultureInfo.InvariantCulture, " {0:0.00} {1:0.00}", Math.Round(p.x, 2) + 0.0, Math.Round(p.y, 2) + 0.0));
         string label = go.GetComponent<TextMesh>()?.text ?? go.GetComponent<UnityEngine.UI.Text>()?.text;
         if (!string.IsNullOrEmpty(label)) text.Append(" \"").Append(label.Replace("\n", "\\n")).Append('"');
         text.Append('\n');

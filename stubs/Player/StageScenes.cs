@@ -7,7 +7,7 @@ static class StageScenes
 {
     public const int LastStage = 10;
     public const int SlotsPerLine = 6, SlotRows = 6;
-    static readonly int[] monsterCount = { 3, 3, 3, 4, 4, 4, 5, 5, 5, 1 };
+    static readonly int[] monsterCount = { 3, 3, 3, 4, 4, 6, 6, 7, 7, 1 };
     static readonly int[] towerDamage = { 10, 25, 60, 150 };
     static readonly int[] towerCooldown = { 120, 60, 30, 20 };
 
@@ -227,7 +227,7 @@ static class StageScenes
             enemy.bossDieMessage = "지휘관 : 이럴 수가...";
             return boss;
         }
-        var monster = MakeEnemy("Level" + level, 0.02f, 10 * level * gameStage);
+        var monster = MakeEnemy("Level" + level, 0.02f, 5 * (level + 1) * gameStage);
         if (level == 5)
         {
             monster.GetComponent<Enemy>().anotherMonster = new[] { 2 };
