@@ -71,7 +71,7 @@ namespace UnityEngine
 
     public class Camera : Component
     {
-        public float orthographicSize = 6.4f;
+        internal float orthographicSize = 6.4f;
 
         public static Camera main
         {

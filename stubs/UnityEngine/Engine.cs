@@ -483,7 +483,7 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return time + 1e-9 >= r.until;
                 case WaitForSecondsRealtime _: return realtime + 1e-9 >= r.until;
-                case AsyncOperation op: return op.isDone;
+                case AsyncOperation op: return op.done;
                 default: return true;
             }
         }

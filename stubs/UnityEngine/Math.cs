@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3
@@ -21,13 +19,10 @@ namespace UnityEngine
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
-        public Vector3(float x, float y) : this(x, y, 0f) { }
-
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
@@ -38,8 +33,6 @@ namespace UnityEngine
             if (dist <= maxDistanceDelta || dist == 0f) return target;
             return current + d / dist * maxDistanceDelta;
         }
-
-        public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public struct Vector4

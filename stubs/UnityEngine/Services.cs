@@ -122,7 +122,6 @@ namespace UnityEngine
         internal int activationFrame = -1;
         bool allow = true;
 
-        public bool isDone => done;
         public float progress => done ? 1f : 0.9f;
 
         public bool allowSceneActivation
