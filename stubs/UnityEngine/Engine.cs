@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         internal class SceneData
         {
-            public string name;
             public readonly List<GameObject> roots = new List<GameObject>();
         }
 
@@ -191,7 +190,7 @@ namespace UnityEngine
                 return;
             }
             UnloadScene();
-            var scene = new SceneData { name = name };
+            var scene = new SceneData();
             building = scene;
             try { build(); }
             finally { building = null; }
