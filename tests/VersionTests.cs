@@ -46,6 +46,13 @@ public class VersionTests
 {
     static Play MainMenu(Action before = null) => new Play("MainMenu", before: before);
 
+    /// <summary>A save that says the stages up to this one are cleared, as Resource.CheckEnd writes it.</summary>
+    static void Cleared(int stage)
+    {
+        PlayerPrefs.SetInt("Stage", stage);
+        DataManager.BinarySerialize(new Data0(stage, new int[20]), Application.persistentDataPath + "0da123512773");
+    }
+
     [Fact]
     public void TheSameVersionOpensTheStageDialogWithTheFirstStageOpen()
     {
@@ -123,11 +130,7 @@ public class VersionTests
     public void AClearedStageOpensTheNextOne()
     {
         using var store = new Store(page => page);
-        using var play = MainMenu(() =>
-        {
-            PlayerPrefs.SetInt("Stage", 1);
-            DataManager.BinarySerialize(new Data0(1, new int[20]), Application.persistentDataPath + "0da123512773");
-        });
+        using var play = MainMenu(() => Cleared(1));
         play.Do("tap StartButton", "wait 0.1", "tap Stages/1", "wait 3");
         Assert.Equal(2, play.Find("Resource").GetComponent<Resource>().gameStage);
     }
@@ -136,11 +139,7 @@ public class VersionTests
     public void WithEveryStageClearedTheStageDialogStillOpens()
     {
         using var store = new Store(page => page);
-        using var play = MainMenu(() =>
-        {
-            PlayerPrefs.SetInt("Stage", 2);
-            DataManager.BinarySerialize(new Data0(2, new int[20]), Application.persistentDataPath + "0da123512773");
-        });
+        using var play = MainMenu(() => Cleared(2));
         play.Do("tap StartButton", "wait 0.1");
         Assert.False(play.Find("Stages/1").GetComponent<Slot>().isEmpty);
         Assert.Null(play.Find("VersionErrorDialog"));
