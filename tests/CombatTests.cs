@@ -71,6 +71,20 @@ public class CombatTests
     }
 
     [Fact]
+    public void ABossKilledInAFrameOfTwoPhysicsStepsPaysItsBountyOnce()
+    {
+        using var play = new Play("Stage1");
+        play.Do("wait 0.1");
+        var boss = play.Spawn("Enemy/Stage1/Level10", new Vector3(0f, 4f, 0f));
+        boss.maxHp = 0;
+        boss.level = 10;
+        Time.timeScale = 2f;
+        play.Do("wait 0.1");
+        Assert.InRange(int.Parse(play.Text("CrystalText")), 8, 10);
+        Assert.Single(play.Logs(), line => line.StartsWith("지휘관 처치 현상금"));
+    }
+
+    [Fact]
     public void ABossThatFinishesALapEndsTheGame()
     {
         using var play = new Play("Stage1");

@@ -44,6 +44,18 @@ public class EndTests
     }
 
     [Fact]
+    public void ThugsOrBearsPastThirtyNineEndTheGameAndAfterResumeATapCountsOnce()
+    {
+        using var play = new Play("Stage1");
+        for (int i = 0; i < 35; i++) play.Spawn("Enemy/Stage1/Level1", new Vector3(0f, 4f, 0f)).speed = 0f;
+        Object.Instantiate(Resources.Load("Quest/Easy/SpecialQuest0"));
+        play.Do("tap QuestAccept", "wait 5");
+        Assert.NotNull(play.Find("GameOver"));
+        play.Do("click GameOver/ResumeB", "wait 0.1", "tap TowerButton");
+        Assert.Equal("10", play.Text("GoldText"));
+    }
+
+    [Fact]
     public void OnTheLastLevelResumeSaysSo()
     {
         using var play = new Play("Stage1");

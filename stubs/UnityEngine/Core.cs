@@ -169,6 +169,8 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         internal bool awoken, started;
+        // 꺼진 스크립트는 FixedUpdate와 Update를 받지 않는다 (코루틴은 계속된다)
+        public bool enabled = true;
 
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine) => Engine.StartRoutine(this, routine);
 

@@ -371,7 +371,7 @@ namespace UnityEngine
         static void Broadcast(string name)
         {
             foreach (var b in LiveBehaviours())
-                if (b.started && Running(b)) Call(b, name);
+                if (b.started && b.enabled && Running(b)) Call(b, name);
         }
 
         static void Send(GameObject go, string name, object argument)

@@ -16,7 +16,7 @@ public class DataManager
     public static T BinaryDeserialize<T>(string filePath)
     {
         var ser = new BinaryFormatter();
-        var fileStream = new FileStream(filePath, FileMode.Open);
+        using var fileStream = new FileStream(filePath, FileMode.Open);
         var t = (T)ser.Deserialize(fileStream);
         fileStream.Close();
         return t;

@@ -88,6 +88,8 @@ public class Enemy : MonoBehaviour
 			gameObject.transform.parent.parent.GetComponent<Resource>().SetText();
 			gameObject.transform.parent.parent.Find("Sounds").Find("Die").GetComponent<AudioSource>().Play();
 			Destroy(gameObject);
+			enabled = false;
+			return;
 		}
 
 		gameObject.transform.Translate(new Vector2(Xspeed * speedMulti * speedMulti2, Yspeed * speedMulti * speedMulti2), Space.World);
@@ -112,7 +114,7 @@ public class Enemy : MonoBehaviour
 		{
 			effects[1]--;
 			speedMulti2 = 0f;
-			gameObject.transform.Find("ImageP").GetChild(0).GetComponent<SpriteRenderer>().color = new Color(0f, 0.75f, baseColor.a);
+			gameObject.transform.Find("ImageP").GetChild(0).GetComponent<SpriteRenderer>().color = new Color(0f, 0.75f, 1f, baseColor.a);
 			if(effects[1] <= 0)
 			{
 				speedMulti2 = 1f;
@@ -136,7 +138,7 @@ public class Enemy : MonoBehaviour
 		{
 			effects[3]--;
 			damageMulti = 1.25f;
-			gameObject.transform.Find("ImageP").GetChild(0).GetComponent<SpriteRenderer>().color = new Color(0.75f, 0f, baseColor.a);
+			gameObject.transform.Find("ImageP").GetChild(0).GetComponent<SpriteRenderer>().color = new Color(0.75f, 0f, 1f, baseColor.a);
 			if(effects[3] <= 0)
 			{
 				damageMulti = 1f;
@@ -162,11 +164,12 @@ public class Enemy : MonoBehaviour
 				}
 				poisonE[i][0]--;
 
-				gameObject.transform.Find("ImageP").GetChild(0).GetComponent<SpriteRenderer>().color = new Color(0f, 1f, baseColor.a);
+				gameObject.transform.Find("ImageP").GetChild(0).GetComponent<SpriteRenderer>().color = new Color(0f, 1f, 1f, baseColor.a);
 
 				if(poisonE[i][0] <= 0)
 				{
 					poisonE.RemoveRange(i, 1);
+					i--;
 					gameObject.transform.Find("ImageP").GetChild(0).GetComponent<SpriteRenderer>().color = baseColor;
 				}
 			}

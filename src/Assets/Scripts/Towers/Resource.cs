@@ -883,7 +883,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -917,7 +917,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -951,7 +951,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -984,7 +984,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -1017,7 +1017,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -1050,7 +1050,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -1083,7 +1083,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -1116,7 +1116,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -1149,7 +1149,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -1182,7 +1182,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Monsters").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -1215,7 +1215,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Towers").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -1248,7 +1248,7 @@ public class Resource : MonoBehaviour {
                             for(int j = 0; j < i; j++) {
                                 if(chose[j] == _chose) {
                                     _chose = UnityEngine.Random.Range(0, transform.Find("Towers").childCount);
-                                    j = 0;
+                                    j = -1;
                                 }
                                 else {
                                     continue;
@@ -1562,6 +1562,7 @@ public class Resource : MonoBehaviour {
                 if(transform.Find("Monsters").childCount > 39) {
                     Time.timeScale = 0f;
                     Time.fixedDeltaTime = 0f;
+                    pauseGame = true;
                     GameObject gameOver = Instantiate(Resources.Load("UI/GameOverDialog")) as GameObject;
                     gameOver.name = "GameOver";
                     if(Application.platform == RuntimePlatform.Android) {

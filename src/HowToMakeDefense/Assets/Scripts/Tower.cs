@@ -152,6 +152,7 @@ public class Tower : MonoBehaviour
                     if (targets[i]== null)
                     {
                         targets.RemoveRange(i,1);
+                        i--;
                     }
                     else
                     {
@@ -249,8 +250,8 @@ public class Tower : MonoBehaviour
 
             }
             attackDelay--;
-            skillDealy--;
         }
+        skillDealy--;
 
     }
     int arrowOrder = 0;
