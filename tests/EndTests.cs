@@ -44,7 +44,7 @@ public class EndTests
     }
 
     [Fact]
-    public void ThugsOrBearsPastThirtyNineEndTheGameAndAfterResumeATapCountsOnce()
+    public void ASpecialWavePastThirtyNineEndsTheGameAndAfterResumeATapCountsOnce()
     {
         using var play = new Play("Stage1");
         for (int i = 0; i < 35; i++) play.Spawn("Enemy/Stage1/Level1", new Vector3(0f, 4f, 0f)).speed = 0f;

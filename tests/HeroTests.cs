@@ -65,6 +65,17 @@ public class HeroTests
     }
 
     [Fact]
+    public void TierFourKnightsSideBySideCompleteNoQuestAndTheStageGoesOn()
+    {
+        using var play = new Play("Stage1");
+        play.Place(play.Give("T4_Tower0"), 1);
+        play.Place(play.Give("T4_Tower0"), 7);
+        play.Do("tap TowerButton");
+        Assert.StartsWith("영웅 고용 : 1티어 ", play.Logs().Last());
+        Assert.Equal("0", play.Text("CrystalText"));
+    }
+
+    [Fact]
     public void SellingAHeroPaysByTierAndFreesItsPlaceAndFreesASlave()
     {
         using var play = new Play("Stage1");
@@ -78,6 +89,23 @@ public class HeroTests
         var t3 = play.Give("T3_Tower0");
         play.Do("tap SellButton", $"tap {Stage.PathOf(t3)}/Weapon");
         Assert.Equal("45", play.Text("GoldText"));
+    }
+
+    [Fact]
+    public void ASoldHeroTakesItsSynergiesWithIt()
+    {
+        using var play = new Play("Stage1");
+        var knight = play.Give("T1_Tower0");
+        var drummer = play.Give("T4_Tower12");
+        var doctor = play.Give("T1_Tower9");
+        play.Place(knight, 7);
+        play.Place(drummer, 1);
+        play.Place(doctor, 3);
+        Assert.Equal(60, knight.attackCooldownReduce);
+        play.Do("tap SellButton", $"tap {Stage.PathOf(drummer)}/Weapon", "tap TowerButton");
+        Assert.Equal(0, knight.attackCooldownReduce);
+        play.Do("tap SellButton", $"tap {Stage.PathOf(doctor)}/Weapon", "tap ScoreBoard/Time", "wait 3.1");
+        Assert.Contains("레벨 완료 보상 : 골드 + 10", play.Logs());
     }
 
     [Fact]

@@ -468,6 +468,8 @@ public class Resource : MonoBehaviour {
                     if(fusionTarget1.GetComponent<Tower>().slot < 100) {
                         transform.Find("Slots").GetChild(fusionTarget1.GetComponent<Tower>().slot).GetComponent<Slot>().isEmpty = true;
                     }
+                    fusionTarget0.GetComponent<Tower>().power = false;
+                    fusionTarget1.GetComponent<Tower>().power = false;
                     Destroy(fusionTarget0.transform.parent.gameObject);
                     Destroy(fusionTarget1.transform.parent.gameObject);
                 }
@@ -515,6 +517,7 @@ public class Resource : MonoBehaviour {
             transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().bonusBossDamage = 0 ^ PublicVariables.lockKey;
             transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().effects = new int[13];
             transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor = new int[10];
+            transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().attackCooldownReduce = 0;
             SetClearGold(0);
             SetSellGold(0);
         }
@@ -543,7 +546,7 @@ public class Resource : MonoBehaviour {
         for(int i = 0; i < transform.Find("Towers").childCount; i++) {
             if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().kind == Tower.Kind.농부) {
                 int tier = transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().tier;
-                if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[0] == tier && transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[1] == tier && !questComplete[(tier - 1) * 6 + 3]) {
+                if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[0] == tier && transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[1] == tier && tier < 4 && !questComplete[(tier - 1) * 6 + 3]) {
                     questComplete[(tier - 1) * 6 + 3] = true;
                     AddCrystal(5 + 5 * tier);
                     MakeLog(2, "'T" + tier + " 상인들과 농부' 완료! 크리스탈+" + (5 + 5 * tier));
@@ -552,7 +555,7 @@ public class Resource : MonoBehaviour {
             }
             if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().kind == Tower.Kind.귀족) {
                 int tier = transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().tier;
-                if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[0] == tier && !questComplete[(tier - 1) * 6 + 1]) {
+                if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[0] == tier && tier < 4 && !questComplete[(tier - 1) * 6 + 1]) {
                     questComplete[(tier - 1) * 6 + 1] = true;
                     AddCrystal(5 * tier);
                     MakeLog(2, "'T" + tier + " 귀족과 노예' 완료! 크리스탈+" + (5 * tier));
@@ -561,7 +564,7 @@ public class Resource : MonoBehaviour {
             }
             if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().kind == Tower.Kind.공주) {
                 int tier = transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().tier;
-                if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[0] == tier && !questComplete[(tier - 1) * 6]) {
+                if(transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[0] == tier && tier < 4 && !questComplete[(tier - 1) * 6]) {
                     questComplete[(tier - 1) * 6] = true;
                     AddCrystal(5 * tier);
                     MakeLog(2, "'T" + tier + " 공주와 광대' 완료! 크리스탈+" + (5 * tier));
@@ -574,7 +577,7 @@ public class Resource : MonoBehaviour {
                     transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[2] == tier || transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[3] == tier ||
                     transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[4] == tier || transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[5] == tier ||
                     transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[6] == tier || transform.Find("Towers").GetChild(i).Find("Tower").GetComponent<Tower>().questFactor[7] == tier) {
-                    if(!questComplete[(tier - 1) * 6 + 4]) {
+                    if(tier < 4 && !questComplete[(tier - 1) * 6 + 4]) {
                         questComplete[(tier - 1) * 6 + 4] = true;
                         AddCrystal(5 * tier);
                         MakeLog(2, "'T" + tier + " 쌍둥이 기사' 완료! 크리스탈+" + (5 * tier));
@@ -1635,6 +1638,7 @@ public class Resource : MonoBehaviour {
                 else {
                     transform.Find("Inventory").GetChild(transform.Find("Towers").GetChild(chose).Find("Tower").GetComponent<Tower>().slot - 100).GetComponent<Slot>().isEmpty = true;
                 }
+                transform.Find("Towers").GetChild(chose).Find("Tower").GetComponent<Tower>().power = false;
                 Destroy(transform.Find("Towers").GetChild(chose).gameObject);
             }
             else {
@@ -1838,6 +1842,7 @@ public class Resource : MonoBehaviour {
                             }
 
                             SetText();
+                            hitObject.transform.parent.GetComponent<Tower>().power = false;
                             Destroy(hitObject.transform.parent.parent.gameObject);
                             SetSynergy();
                         }
